@@ -124,6 +124,8 @@ public class MapManager : MonoBehaviour {
     // Logic
     // Getters
 
+    public MapGraphics Graphics => m_graphics;
+
     public Tile GetTile(int x, int y) {
         // Out-of-range indices return null instead of throwing, so callers must null-check the
         // result.

@@ -5,9 +5,10 @@ public class Marker : MonoBehaviour {
     [SerializeField] private float m_ttl;
 
     /// <summary>
-    /// Each call starts a new timer. An older timer can still hide the marker early.
+    /// Each call restarts the timer, so the marker stays the full ttl after the latest call.
     /// </summary>
     public void WakeUp() {
+        StopAllCoroutines();
         StartCoroutine(Appear());
     }
 

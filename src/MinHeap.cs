@@ -47,8 +47,8 @@ public partial class MinHeap<T> where T : IComparable<T> {
     }
 
     public bool Contains(T t) {
-        // Scans the whole backing array, including slots beyond Count that hold stale items.
-        return m_data.Contains(t);
+        // Scans only the first Count items. Slots beyond them hold stale items.
+        return m_data.Take(m_size).Contains(t);
     }
 
     // Utils
@@ -87,9 +87,25 @@ public partial class MinHeap<T> where T : IComparable<T> {
 
     private void HeapifyUp() {
         int index = m_size - 1;
-        while (HasParent(index) && Parent(index).CompareTo(m_data[index]) < 0) {
+        while (HasParent(index) && Parent(index).CompareTo(m_data[index]) > 0) {
             Swap(GetParentIndex(index), index);
             index = GetParentIndex(index);
+        }
+    }
+
+    /// <summary>
+    /// The root sinks, swapping with its smaller child while that child is smaller.
+    /// </summary>
+    private void HeapifyDown() {
+        int index = 0;
+        while (HasLeftChild(index)) {
+            int smaller = GetLeftChildIndex(index);
+            if (HasRightChild(index) && RightChild(index).CompareTo(LeftChild(index)) < 0) {
+                smaller = GetRightChildIndex(index);
+            }
+            if (m_data[smaller].CompareTo(m_data[index]) >= 0) break;
+            Swap(index, smaller);
+            index = smaller;
         }
     }
 }

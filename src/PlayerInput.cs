@@ -31,6 +31,12 @@ public class PlayerInput : MonoBehaviour {
         if (Input.GetMouseButtonDown(1)) {
             RightClick();
         }
+        if (Input.GetKeyDown(KeyCode.Alpha1)) {
+            ChangeMode(Mode.UnitMode);
+        }
+        if (Input.GetKeyDown(KeyCode.Alpha2)) {
+            ChangeMode(Mode.BuildingMode);
+        }
     }
 
     private void ChangeMode(Mode newMode) {

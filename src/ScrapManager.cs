@@ -20,9 +20,9 @@ public class ScrapManager : MonoBehaviour {
         playAudio(change.NewTile);
         if (change.OldTile == Tile.TileType.Wall) {
             Debug.Log("Success");
-            // ScrapAmount is re-evaluated on every loop check, so the count is not a single fixed
-            // draw.
-            for (int i = 0; i < ScrapAmount(); i++) {
+            // Drawn once, so the count is one pick from m_minScrap to m_maxScrap.
+            int amount = ScrapAmount();
+            for (int i = 0; i < amount; i++) {
                 m_scraps.Add(Instantiate(m_scrapRock, SpawnLocation(change.NewTile), Quaternion.Euler(RandomRotation()), transform));
             }
         } else {
