@@ -57,7 +57,7 @@ public static class GameScene {
         // On the spawn's bottom row, tiles (4, 4) to (6, 4).
         for (int i = 0; i < 3; i++) {
             var dwarf = new GameObject("Dwarf " + (i + 1)) { tag = "Player", layer = 7 };
-            dwarf.transform.position = new Vector3(9 + i * MapManager.TileSize, 0, 9);
+            dwarf.transform.position = MapManager.TileToWorld(new Tile { Position = new Vector2Int(4 + i, 4) });
             dwarf.AddComponent<SphereCollider>();
             var selectModel = new GameObject("Select Model");
             selectModel.transform.parent = dwarf.transform;

@@ -14,13 +14,20 @@ public static class Program {
     /// dotnet run --project host -- [SEED], then commands from standard input, one a line.
     /// </summary>
     public static void Main(string[] args) {
-        UnityEngine.Random.InitState(args.Length > 0 ? int.Parse(args[0]) : Environment.TickCount);
-        GameScene.Build();
-        PlayerLoop.Step();
+        Start(args.Length > 0 ? int.Parse(args[0]) : Environment.TickCount);
         string line;
         while (!PlayerLoop.Quit && (line = Console.ReadLine()) != null) {
             Run(line);
         }
+    }
+
+    /// <summary>
+    /// Seeds Random, builds the scene and runs its first frame.
+    /// </summary>
+    public static void Start(int seed) {
+        UnityEngine.Random.InitState(seed);
+        GameScene.Build();
+        PlayerLoop.Step();
     }
 
     public static void Run(string line) {
@@ -30,7 +37,8 @@ public static class Program {
                 case "left":
                 case "right":
                     // Over the centre of tile (X, Y): the camera looks straight down.
-                    Input.mousePosition = new Vector3(int.Parse(words[1]) * MapManager.TileSize + 1, int.Parse(words[2]) * MapManager.TileSize + 1, 0);
+                    var centre = MapManager.TileToWorld(new Tile { Position = new Vector2Int(int.Parse(words[1]), int.Parse(words[2])) });
+                    Input.mousePosition = new Vector3(centre.x, centre.z, 0);
                     Input.ButtonsDown.Add(words[0] == "left" ? 0 : 1);
                     PlayerLoop.Step();
                     break;

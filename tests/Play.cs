@@ -17,9 +17,7 @@ static class Play {
     public static void Start() {
         Output = new StringWriter();
         Console.SetOut(Output);
-        UnityEngine.Random.InitState(1);
-        GameScene.Build();
-        PlayerLoop.Step();
+        Program.Start(1);
     }
 
     /// <summary>

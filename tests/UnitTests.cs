@@ -11,7 +11,7 @@ public class UnitTests {
     /// </summary>
     private static List<Vector2Int> Trail(GameObject dwarf, float seconds) {
         var trail = new List<Vector2Int>();
-        for (int frame = 0; frame < seconds * 30; frame++) {
+        for (int frame = 0; frame < seconds / Time.deltaTime; frame++) {
             PlayerLoop.Step();
             var tile = Play.Map.GetTile(MapManager.WorldPosToTile(dwarf.transform.position));
             if (dwarf.transform.position == MapManager.TileToWorld(tile) && (trail.Count == 0 || trail[^1] != tile.Position)) {
