@@ -364,9 +364,9 @@ public class MapManager : MonoBehaviour {
             }
 
             foreach (var t in GetNeighbours(current.Tile)) {
-                // The costs start at MaxValue because each new Node is fresh. The open.Contains
-                // check is what detects a tile that was already queued.
-                var neighbour = new Node(t) { gCost = int.MaxValue, hCost = int.MaxValue };
+                // A tile already queued keeps its node, so a cheaper route updates that node's cost
+                // and parent. A new node starts its costs at MaxValue.
+                var neighbour = open.Find(n => n.Tile.Equals(t)) ?? new Node(t) { gCost = int.MaxValue, hCost = int.MaxValue };
                 // The end tile is allowed even when it is not walkable, so walls and ladders can
                 // be targeted.
                 if (t == end || (t.Walkable && !closed.Contains(neighbour))) {

@@ -13,6 +13,10 @@ public class ScrapManager : MonoBehaviour {
         MapManager.OnTileChanged += TileBroke;
     }
 
+    private void OnDestroy() {
+        MapManager.OnTileChanged -= TileBroke;
+    }
+
     /// <summary>
     /// Any destroyed tile plays a sound, but scrap drops only when the old tile was a wall.
     /// </summary>

@@ -8,7 +8,8 @@ using System.Reflection;
 namespace UnityEngine {
     /// <summary>
     /// Each frame: Start for new behaviours, Update, the coroutines that are due, then the frame's
-    /// Destroy calls. An exception thrown by a script is printed and the frame goes on.
+    /// Destroy calls, with OnDestroy for the awoken behaviours they end. An exception thrown by a
+    /// script is printed and the frame goes on.
     /// </summary>
     public static class PlayerLoop {
         internal class Routine {
@@ -58,8 +59,12 @@ namespace UnityEngine {
                     Resume(routine);
                 }
             }
+            var awoken = Behaviours(s_objects).Where(b => b.m_awoken).ToList();
             foreach (var o in s_destroyed) {
                 o.m_destroyed = true;
+            }
+            foreach (var behaviour in awoken.Where(b => !b)) {
+                Send(behaviour, "OnDestroy");
             }
             s_destroyed.Clear();
             s_objects.RemoveAll(o => !o);

@@ -34,5 +34,7 @@ public class MinHeapTests {
         heap.Poll();
         Assert.False(heap.Contains(4));
         Assert.True(heap.Contains(6));
+        heap.Poll();
+        Assert.False(heap.Contains(6));
     }
 }

@@ -47,6 +47,16 @@ public class UnitTests {
         trail = Trail(dwarf, 3);
         Assert.DoesNotContain(new Vector2Int(6, 4), trail);
         Assert.Equal(new Vector2Int(4, 4), trail[^1]);
+
+        // The shortest route, though (4, 2) is first queued from (3, 3).
+        string[] rows = { "#####", ".....", "##..#", ".##.#", "....#" };
+        for (int row = 0; row < rows.Length; row++) {
+            for (int x = 1; x <= 5; x++) {
+                Play.Set(x, 5 - row, rows[row][x - 1] == '#' ? Tile.TileType.Wall : Tile.TileType.Ground);
+            }
+        }
+        Play.Run("right 2 1");
+        Assert.Equal(new[] { new Vector2Int(4, 3), new(4, 2), new(3, 1), new(2, 1) }, Trail(dwarf, 3));
     }
 
     [Fact]
@@ -72,6 +82,14 @@ public class UnitTests {
         Play.Run("right 8 5", "wait 0.2");
         Assert.Equal(Tile.TileType.Ground, near.Type);
         Assert.Equal(position, Play.Dwarf(1).transform.position);
+
+        // A destroyed scrap manager no longer hears broken walls.
+        UnityEngine.Object.Destroy(GameScene.Find("Scrap Manager"));
+        var far = Play.Set(9, 5, Tile.TileType.Wall);
+        Play.Run("right 9 5", "wait 1");
+        Assert.Equal(Tile.TileType.Ground, far.Type);
+        // Only the two walls before it sounded.
+        Assert.Equal(2, Play.Output.ToString().Split('\n').Count(line => line.StartsWith("Sound")));
     }
 
     [Fact]
