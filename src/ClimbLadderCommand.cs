@@ -4,7 +4,7 @@ using UnityEngine;
 /// The unit leaves the map when it stands on the ladder. One whose move found no route stays.
 /// </summary>
 public class ClimbLadderCommand : Command {
-    public override bool Excecute(Unit unit) {
+    public override bool Execute(Unit unit) {
         var tile = MapManager.Instance.GetTile(MapManager.WorldPosToTile(unit.transform.position));
         if (tile.Type == Tile.TileType.Ladder) {
             WinCondition.DwarfClimbedLadder();

@@ -12,7 +12,7 @@ public class MineCommand : Command {
         unit.LookAt(m_target);
     }
 
-    public override bool Excecute(Unit unit) {
+    public override bool Execute(Unit unit) {
         MapManager.Instance.DestroyTile(m_target);
         return true;
     }

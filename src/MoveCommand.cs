@@ -26,7 +26,7 @@ public class MoveCommand : Command {
         }
     }
 
-    public override bool Excecute(Unit unit) {
+    public override bool Execute(Unit unit) {
         if (m_next == null) {
             if (!m_path.Valid()) return true;
             m_next = m_path.Next();

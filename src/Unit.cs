@@ -50,7 +50,7 @@ public class Unit : MonoBehaviour {
                 m_currentCommand.Start(this);
             }
         } else {
-            if (m_currentCommand.Excecute(this)) {
+            if (m_currentCommand.Execute(this)) {
                 m_currentCommand.Stop(this);
                 m_currentCommand = null;
             }
